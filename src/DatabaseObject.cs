@@ -157,7 +157,7 @@ namespace PlayerIO.GameLibrary
 		/// <summary>
 		/// Passing a non-null owner here is the only way to make an object saveable.
 		/// </summary>
-		protected DatabaseObject(BigDB owner, string table, string key, string version, DBCoreObject<string> core, bool createIfMissingSave)
+		protected internal DatabaseObject(BigDB owner, string table, string key, string version, DBCoreObject<string> core, bool createIfMissingSave)
 		{
 			this.owner = owner;
 			Table = table;
