@@ -178,12 +178,11 @@ namespace PlayerIO.GameLibrary
 		public int Count { get { return Core.ValuesDict.Count; } }
 
 		/// <summary>
-		/// Unlike the generic enumerator, this yields the stored BigDBValue pairs without
-		/// converting them.
+		/// Yields the same string/object pairs as the generic enumerator.
 		/// </summary>
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return Core.ValuesDict.GetEnumerator();
+			return GetEnumerator();
 		}
 
 		/// <summary>

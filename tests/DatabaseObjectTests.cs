@@ -34,6 +34,8 @@ public class DatabaseObjectTests
 		Assert.Contains("born", record.Properties);
 		Assert.Equal(1.5f, record.Single(p => p.Key == "speed").Value);
 		Assert.Equal(9, ((IEnumerable)record).Cast<object>().Count());
+		foreach (KeyValuePair<string, object> pair in (IEnumerable)record)
+			Assert.Equal(record[pair.Key], pair.Value);
 		Assert.StartsWith("{name:Ann,level:7,", record.ToString());
 
 		record.Remove("name");
