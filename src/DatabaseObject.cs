@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PlayerIO.GameLibrary.Interfaces;
 using PlayerIO.GameLibrary.Internal;
-using FormatException = System.FormatException;
 
 namespace PlayerIO.GameLibrary
 {

@@ -1,7 +1,3 @@
-using System;
-using System.Xml.Serialization;
-using System.Xml.Schema;
-
 namespace PlayerIO.GameLibrary.Internal
 {
 	/// <summary>
